@@ -73,7 +73,7 @@ namespace ObdeRia
                 string tmpparams = paramstr.ToString();
 
                 paramstr.Append("key=" + this.Key);
-                Caibo_HttpUtil httpobj = new Caibo_HttpUtil("", AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
+                HttpUtil httpobj = new HttpUtil("", AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
 
                 string sign = httpobj.getSign(paramstr.ToString());
 
@@ -170,7 +170,7 @@ namespace ObdeRia
             string tmpparams = paramstr.ToString();
 
             paramstr.Append("key=" + this.Key);
-            Caibo_HttpUtil httpobj = new Caibo_HttpUtil(URL, AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
+            HttpUtil httpobj = new HttpUtil(URL, AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
 
             string sign = httpobj.getSign(paramstr.ToString());
 
@@ -277,7 +277,7 @@ namespace ObdeRia
             string tmpparams = paramstr.ToString();
 
             paramstr.Append("key=" + this.Key);
-            Caibo_HttpUtil httpobj = new Caibo_HttpUtil(URL, AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
+            HttpUtil httpobj = new HttpUtil(URL, AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
 
             string sign = httpobj.getSign(paramstr.ToString());
 
@@ -349,7 +349,7 @@ namespace ObdeRia
             string tmpparams = paramstr.ToString();
 
             paramstr.Append("key=" + this.Key);
-            Caibo_HttpUtil httpobj = new Caibo_HttpUtil(URL, AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
+            HttpUtil httpobj = new HttpUtil(URL, AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
 
             string sign = httpobj.getSign(paramstr.ToString());
 
@@ -427,18 +427,21 @@ namespace ObdeRia
         public string cb_order_no = "";
     }
 
-    class Caibo_HttpUtil
+    class HttpUtil
     {
         private HttpWebRequest request = null;
 
         public String path = "";  //日志存储路径
 
-        public Caibo_HttpUtil()
+        private string url = "";
+
+        public HttpUtil()
         {
         }
 
-        public Caibo_HttpUtil(string url, string Path)
+        public HttpUtil(string url, string Path)
         {
+            this.url = url;
             path = Path;
         }
 
@@ -504,6 +507,16 @@ namespace ObdeRia
             result = reader.ReadToEnd();
             log.Setlog(path, "接收成功");
             return result;
+        }
+
+        /// <summary>
+        /// 发送带签名的Http请求
+        /// </summary>
+        public string httpPost(string body, string sign, string sn)
+        {
+            request = GetWebRequest(url);
+            request.Headers.Add("Authorization", sn + " " + sign);
+            return httpPost(body);
         }
 
         public string getSign(string signStr)
