@@ -10,7 +10,7 @@ namespace MTScale
         public static string TaskID = "";
         public static void CreateNode(XmlDocument xmlDoc, XmlNode parentNode, string name, string value)
         {
-            XmlNode node = xmlDoc.CreateNode(XmlNodeType.Element, name, value);
+            XmlNode node = xmlDoc.CreateNode(XmlNodeType.Element, name, "");
             node.InnerText = value;
             parentNode.AppendChild(node);
         }

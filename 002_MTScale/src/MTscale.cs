@@ -15,7 +15,7 @@ namespace MTScale
         [DllImport(@"dll\MTScaleAPI.dll", EntryPoint = "CancelTask", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
         static extern String CancelTask(String szInput);
         [DllImport(@"dll\MTScaleAPI.dll", EntryPoint = "Free", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
-        static extern void Free(Object p);
+        static extern void Free(IntPtr p);
         [DllImport(@"dll\MTScaleAPI.dll", EntryPoint = "Release", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
         static extern void Release();
 
@@ -24,8 +24,10 @@ namespace MTScale
             string id= Common.GetTaskID();
             string redata = "";
 
-            Boolean reresult = ExecuteTaskInFile(id, @"E:\newproj\TestTask\TestTask\bin\Debug\xml\getScaleList.xml", @"E:\newproj\TestTask\TestTask\bin\Debug\xml\TaskResult.xml", false);
+            Boolean reresult = ExecuteTaskInFile(id, System.Environment.CurrentDirectory + @"\xml\getScaleList.xml", System.Environment.CurrentDirectory + @"\xml\TaskResult.xml", false);
             IntPtr pvalue = QueryTask(id);
+            redata = Marshal.PtrToStringAnsi(pvalue);
+            Free(pvalue);
             return redata;
         }
 
