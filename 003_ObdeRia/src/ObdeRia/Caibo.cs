@@ -479,6 +479,7 @@ namespace ObdeRia
             HttpWebResponse rp = dd.GetResponse() as HttpWebResponse;
             StreamReader loSr = new StreamReader(rp.GetResponseStream(), Encoding.UTF8);
             string retval = loSr.ReadToEnd();
+            rp.Close();
             return retval;
 
         }
@@ -505,6 +506,7 @@ namespace ObdeRia
             // 获取请求的数据
             StreamReader reader = new StreamReader(streamresult, projectEncoding);
             result = reader.ReadToEnd();
+            res.Close();
             log.Setlog(path, "接收成功");
             return result;
         }

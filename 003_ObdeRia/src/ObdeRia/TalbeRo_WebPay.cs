@@ -334,6 +334,7 @@ namespace ObdeRia
                 pdata = (Newtonsoft.Json.Linq.JObject)obj.GetValue("data");
                 result.biz_response = new Biz_Response();
                 result.biz_response.data = new Data();
+                result.biz_response.result_code = obj["result_code"].ToString();
                 result.biz_response.data.sn = pdata["sn"].ToString();
                 result.biz_response.data.client_sn = pdata["client_sn"].ToString();
                 result.biz_response.data.total_amount = pdata["total_amount"].ToString();
