@@ -126,7 +126,7 @@ namespace ObdeRia
             Result result = new Result();
 
 
-            QueryCreate(payreq.orderNo, out result);
+            QueryCreate(payreq20.outTradeNo, out result);
 
             QueryResults.err_code = result.err_code;
             QueryResults.err_msg = result.err_msg;
