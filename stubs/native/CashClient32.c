@@ -5,7 +5,6 @@
  * order check (status 2 once paid, 5 with a refund requested, -1 once it is approved), refund
  * request (approveStatus 99) and refund approval.
  */
-#include <time.h>
 #include "client_xml.h"
 
 typedef struct {
@@ -14,17 +13,8 @@ typedef struct {
     int requested, approved;
 } Order;
 
-static char keys[MAX_LOGINS][FIELD_SIZE];
-static int key_count;
 static Order orders[MAX_ORDERS];
 static int order_count;
-
-static int issued(const char *key)
-{
-    for (int i = 0; i < key_count; i++)
-        if (*key && strcmp(keys[i], key) == 0) return 1;
-    return 0;
-}
 
 static Order *find_order(const char *orderNo)
 {
@@ -33,15 +23,22 @@ static Order *find_order(const char *orderNo)
     return NULL;
 }
 
-/* Parses the request and checks its partner key; NULL (and an F answer) when it was not issued. */
-static char *logged_in(const unsigned char *in, unsigned char *out)
+/* Parses the request; NULL (and an F answer) when its partner key was not issued. */
+static char *logged_in_cash(const unsigned char *in, unsigned char *out)
 {
-    char *xml = request_text(in), key[FIELD_SIZE];
-    field(xml, "partnerKey", key);
-    if (issued(key)) return xml;
+    return logged_in(in, out, "partnerKey", "10006", "未登录或密钥无效");
+}
+
+/* The order named by the request's orderNo; NULL (and an F answer) when not logged in or unknown. */
+static Order *requested_order(const unsigned char *in, unsigned char *out)
+{
+    char *xml = logged_in_cash(in, out), orderNo[FIELD_SIZE];
+    if (!xml) return NULL;
+    field(xml, "orderNo", orderNo);
     free(xml);
-    refuse(out, "10006", "未登录或密钥无效");
-    return NULL;
+    Order *o = find_order(orderNo);
+    if (!o) refuse(out, "10003", "该订单不存在");
+    return o;
 }
 
 static int refund_info(unsigned char *out, const Order *o)
@@ -54,33 +51,24 @@ static int refund_info(unsigned char *out, const Order *o)
 
 int XJL_Login(const unsigned char *in, unsigned char *out)
 {
-    char *xml = request_text(in), name[FIELD_SIZE], password[FIELD_SIZE];
-    field(xml, "loginName", name);
-    field(xml, "password", password);
-    free(xml);
-    if (!*name || !*password) return refuse(out, "1001", "用户名或密码不能为空");
-    if (key_count == MAX_LOGINS) return refuse(out, "1002", "登录过多");
-    unsigned long hash = 5381;
-    for (const char *c = name; *c; c++) hash = hash * 33 + (unsigned char)*c;
-    snprintf(keys[key_count], FIELD_SIZE, "PK%08lX%04d", hash & 0xFFFFFFFF, key_count + 1);
-    time_t now = time(NULL);
-    char date[16], dateStr[32];
-    strftime(date, sizeof date, "%Y%m%d", localtime(&now));
-    strftime(dateStr, sizeof dateStr, "%Y-%m-%d %H:%M:%S", localtime(&now));
-    answer(out, "<?xml version=\"1.0\" encoding=\"utf-8\"?><data><return_code>S</return_code><loginInfo>"
-                "<nowDate>%s</nowDate><nowDateStr>%s</nowDateStr><commonLoginInfo>"
-                "<merchantId>%lu</merchantId><merchantNo>M%s</merchantNo><merchantName>%s商户</merchantName>"
-                "<departmentId>%lu</departmentId><departmentNo>D%s</departmentNo><departmentName>%s门店</departmentName>"
-                "<operatorId>%d</operatorId><operatorNo>%s</operatorNo><operatorCn>%s</operatorCn>"
-                "</commonLoginInfo><partnerKey>%s</partnerKey></loginInfo></data>",
-           date, dateStr, hash % 100000, name, name, hash % 1000, name, name, key_count + 1, name, name, keys[key_count]);
-    key_count++;
-    return 1;
+    char name[FIELD_SIZE], date[16], dateStr[32];
+    unsigned long hash;
+    const char *key = login(in, out, "PK", name, &hash);
+    if (!key) return 0;
+    now_text("%Y%m%d", date, sizeof date);
+    now_text("%Y-%m-%d %H:%M:%S", dateStr, sizeof dateStr);
+    return answer(out, "<?xml version=\"1.0\" encoding=\"utf-8\"?><data><return_code>S</return_code><loginInfo>"
+                       "<nowDate>%s</nowDate><nowDateStr>%s</nowDateStr><commonLoginInfo>"
+                       "<merchantId>%lu</merchantId><merchantNo>M%s</merchantNo><merchantName>%s商户</merchantName>"
+                       "<departmentId>%lu</departmentId><departmentNo>D%s</departmentNo><departmentName>%s门店</departmentName>"
+                       "<operatorId>%d</operatorId><operatorNo>%s</operatorNo><operatorCn>%s</operatorCn>"
+                       "</commonLoginInfo><partnerKey>%s</partnerKey></loginInfo></data>",
+                  date, dateStr, hash % 100000, name, name, hash % 1000, name, name, key_count, name, name, key);
 }
 
 int Payment(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), orderNo[FIELD_SIZE], amount[FIELD_SIZE];
+    char *xml = logged_in_cash(in, out), orderNo[FIELD_SIZE], amount[FIELD_SIZE];
     if (!xml) return 0;
     field(xml, "orderNo", orderNo);
     field(xml, "realAmt", amount);
@@ -100,12 +88,8 @@ int Payment(const unsigned char *in, unsigned char *out)
 
 int XJL_PayCheck(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), orderNo[FIELD_SIZE];
-    if (!xml) return 0;
-    field(xml, "orderNo", orderNo);
-    free(xml);
-    Order *o = find_order(orderNo);
-    if (!o) return refuse(out, "10003", "该订单不存在");
+    Order *o = requested_order(in, out);
+    if (!o) return 0;
     return answer(out, "<?xml version=\"1.0\" encoding=\"utf-8\"?><data><return_code>S</return_code><orderInfo><order>"
                        "<orderNo>%s</orderNo><status>%s</status><totalAmt>%ld</totalAmt><realAmt>%ld</realAmt>"
                        "</order></orderInfo></data>",
@@ -114,12 +98,8 @@ int XJL_PayCheck(const unsigned char *in, unsigned char *out)
 
 int XJL_RefundRequest(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), orderNo[FIELD_SIZE];
-    if (!xml) return 0;
-    field(xml, "orderNo", orderNo);
-    free(xml);
-    Order *o = find_order(orderNo);
-    if (!o) return refuse(out, "10003", "该订单不存在");
+    Order *o = requested_order(in, out);
+    if (!o) return 0;
     if (o->requested) return refuse(out, "10010", "该订单已申请退款");
     o->requested = 1;
     snprintf(o->newOrderNo, FIELD_SIZE, "%.100sR", o->orderNo);
@@ -128,7 +108,7 @@ int XJL_RefundRequest(const unsigned char *in, unsigned char *out)
 
 int XJL_RefundApproval(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), account[FIELD_SIZE], oldOrderNo[FIELD_SIZE], newOrderNo[FIELD_SIZE];
+    char *xml = logged_in_cash(in, out), account[FIELD_SIZE], oldOrderNo[FIELD_SIZE], newOrderNo[FIELD_SIZE];
     if (!xml) return 0;
     field(xml, "account", account);
     field(xml, "oldOrderNo", oldOrderNo);

@@ -5,7 +5,6 @@
  * 16 to 24 digits is paid at once), order check (orderStatus 2 once paid, -1 once fully refunded)
  * and refunds up to the amount received.
  */
-#include <time.h>
 #include "client_xml.h"
 
 typedef struct {
@@ -13,8 +12,6 @@ typedef struct {
     long amount, refunded;
 } Order;
 
-static char keys[MAX_LOGINS][FIELD_SIZE];
-static int key_count;
 static Order orders[MAX_ORDERS];
 static int order_count;
 
@@ -34,45 +31,30 @@ static Order *find_order(const char *outTradeNo)
     return NULL;
 }
 
-/* Parses the request and checks its key; NULL (and an F answer) when it was not issued. */
-static char *logged_in(const unsigned char *in, unsigned char *out)
+/* Parses the request; NULL (and an F answer) when its key was not issued. */
+static char *logged_in_lft(const unsigned char *in, unsigned char *out)
 {
-    char *xml = request_text(in), key[FIELD_SIZE];
-    field(xml, "key", key);
-    for (int i = 0; i < key_count; i++)
-        if (*key && strcmp(keys[i], key) == 0) return xml;
-    free(xml);
-    refuse(out, "10002", "验证签名失败");
-    return NULL;
+    return logged_in(in, out, "key", "10002", "验证签名失败");
 }
 
 int LFT_Login(const unsigned char *in, unsigned char *out)
 {
-    char *xml = request_text(in), name[FIELD_SIZE], password[FIELD_SIZE];
-    field(xml, "loginName", name);
-    field(xml, "password", password);
-    free(xml);
-    if (!*name || !*password) return refuse(out, "1001", "用户名或密码不能为空");
-    if (key_count == MAX_LOGINS) return refuse(out, "1002", "登录过多");
-    unsigned long hash = 5381;
-    for (const char *c = name; *c; c++) hash = hash * 33 + (unsigned char)*c;
-    snprintf(keys[key_count], FIELD_SIZE, "K%08lX%04d", hash & 0xFFFFFFFF, key_count + 1);
-    time_t now = time(NULL);
-    char loginTime[32];
-    strftime(loginTime, sizeof loginTime, "%Y-%m-%d %H:%M:%S", localtime(&now));
-    answer(out, "<?xml version=\"1.0\" encoding=\"utf-8\"?><data><return_code>S</return_code><loginInfo>"
-                "<merchantCode>MC%lu</merchantCode><merchantName>%s商户</merchantName><merchantId>%lu</merchantId>"
-                "<operatorId>%d</operatorId><operatorName>%s</operatorName><appId>APP%lu</appId><role>cashier</role>"
-                "<key>%s</key><loginTime>%s</loginTime><permission>pay,query,refund</permission>"
-                "<code>0</code><msg>登录成功</msg></loginInfo></data>",
-           hash % 100000, name, hash % 100000, key_count + 1, name, hash % 1000, keys[key_count], loginTime);
-    key_count++;
-    return 1;
+    char name[FIELD_SIZE], loginTime[32];
+    unsigned long hash;
+    const char *key = login(in, out, "K", name, &hash);
+    if (!key) return 0;
+    now_text("%Y-%m-%d %H:%M:%S", loginTime, sizeof loginTime);
+    return answer(out, "<?xml version=\"1.0\" encoding=\"utf-8\"?><data><return_code>S</return_code><loginInfo>"
+                       "<merchantCode>MC%lu</merchantCode><merchantName>%s商户</merchantName><merchantId>%lu</merchantId>"
+                       "<operatorId>%d</operatorId><operatorName>%s</operatorName><appId>APP%lu</appId><role>cashier</role>"
+                       "<key>%s</key><loginTime>%s</loginTime><permission>pay,query,refund</permission>"
+                       "<code>0</code><msg>登录成功</msg></loginInfo></data>",
+                  hash % 100000, name, hash % 100000, key_count, name, hash % 1000, key, loginTime);
 }
 
 int Payment(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), outTradeNo[FIELD_SIZE], amount[FIELD_SIZE], authCode[FIELD_SIZE];
+    char *xml = logged_in_lft(in, out), outTradeNo[FIELD_SIZE], amount[FIELD_SIZE], authCode[FIELD_SIZE];
     if (!xml) return 0;
     field(xml, "outTradeNo", outTradeNo);
     field(xml, "totalAmount", amount);
@@ -96,7 +78,7 @@ int Payment(const unsigned char *in, unsigned char *out)
 
 int LFT_PayCheck(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), outTradeNo[FIELD_SIZE];
+    char *xml = logged_in_lft(in, out), outTradeNo[FIELD_SIZE];
     if (!xml) return 0;
     field(xml, "outTradeNo", outTradeNo);
     free(xml);
@@ -110,7 +92,7 @@ int LFT_PayCheck(const unsigned char *in, unsigned char *out)
 
 int RefundmentS(const unsigned char *in, unsigned char *out)
 {
-    char *xml = logged_in(in, out), outTradeNo[FIELD_SIZE], refundNo[FIELD_SIZE], amount[FIELD_SIZE];
+    char *xml = logged_in_lft(in, out), outTradeNo[FIELD_SIZE], refundNo[FIELD_SIZE], amount[FIELD_SIZE];
     if (!xml) return 0;
     field(xml, "outTradeNo", outTradeNo);
     field(xml, "refundNo", refundNo);

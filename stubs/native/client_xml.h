@@ -1,12 +1,14 @@
 /*
  * Shared by the cashier client stand-ins (CashClient32.c, LianFuTongClient.c): the request is
  * UTF-8 XML in a byte array with no terminating NUL, read up to </data>; the answer is a
- * NUL-terminated <data>…</data> in the caller's 2048-byte buffer.
+ * NUL-terminated <data>…</data> in the caller's 2048-byte buffer. Logins and the keys issued to
+ * them are kept here for the process's life.
  */
 #include <stdarg.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 
 #define ANSWER_SIZE 2048
 #define MAX_ORDERS 1024
@@ -61,4 +63,42 @@ static long amount_of(const char *text)
     char *end;
     long value = strtol(text, &end, 10);
     return *text && !*end && value > 0 ? value : -1;
+}
+
+static char keys[MAX_LOGINS][FIELD_SIZE];
+static int key_count;
+
+/* Checks a login's name and password and issues it a key, kept for the process's life: the
+ * key, and the name with its hash for the answer; NULL (and an F answer) when refused. */
+static const char *login(const unsigned char *in, unsigned char *out, const char *prefix, char *name, unsigned long *hash)
+{
+    char *xml = request_text(in), password[FIELD_SIZE];
+    field(xml, "loginName", name);
+    field(xml, "password", password);
+    free(xml);
+    if (!*name || !*password) { refuse(out, "1001", "用户名或密码不能为空"); return NULL; }
+    if (key_count == MAX_LOGINS) { refuse(out, "1002", "登录过多"); return NULL; }
+    *hash = 5381;
+    for (const char *c = name; *c; c++) *hash = *hash * 33 + (unsigned char)*c;
+    snprintf(keys[key_count], FIELD_SIZE, "%s%08lX%04d", prefix, *hash & 0xFFFFFFFF, key_count + 1);
+    return keys[key_count++];
+}
+
+/* Parses the request and checks the key in its element tag; NULL (and an F answer) when that
+ * key was not issued. The caller frees the request. */
+static char *logged_in(const unsigned char *in, unsigned char *out, const char *tag, const char *code, const char *message)
+{
+    char *xml = request_text(in), key[FIELD_SIZE];
+    field(xml, tag, key);
+    for (int i = 0; i < key_count; i++)
+        if (*key && strcmp(keys[i], key) == 0) return xml;
+    free(xml);
+    refuse(out, code, message);
+    return NULL;
+}
+
+static void now_text(const char *format, char *out, size_t size)
+{
+    time_t now = time(NULL);
+    strftime(out, size, format, localtime(&now));
 }
