@@ -102,7 +102,7 @@ namespace PayGateway
             return code != null && Regex.IsMatch(code, "^[0-9]{16,24}$");
         }
 
-        public static string Md5(string text)
+        static string Md5(string text)
         {
             using (MD5 md5 = MD5.Create())
                 return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));

@@ -12,6 +12,9 @@
 #define MAX_LINES 4096
 #define LINE_SIZE 1024
 
+/* The file being read or rewritten; one call at a time. */
+static char lines[MAX_LINES][LINE_SIZE];
+
 static char *unix_path(const char *path)
 {
     char *p = strdup(path);
@@ -79,7 +82,6 @@ static int find_section(char lines[][LINE_SIZE], int n, const char *section)
 int GetPrivateProfileString(const char *section, const char *key, const char *def, char *ret, int size,
                             const char *path)
 {
-    static char lines[MAX_LINES][LINE_SIZE];
     const char *found = def ? def : "";
     int n = read_lines(path, lines);
     int start = n > 0 ? find_section(lines, n, section) : -1;
@@ -99,7 +101,6 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 
 long WritePrivateProfileString(const char *section, const char *key, const char *val, const char *path)
 {
-    static char lines[MAX_LINES][LINE_SIZE];
     int n = read_lines(path, lines);
     if (n < 0) n = 0;
     int start = find_section(lines, n, section);
