@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Xml;
 using ObdeRia;
 using Xunit;
 
@@ -20,6 +21,13 @@ namespace Tests
             return done();
         }
 
+        static string Element(string xml, string name)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc.SelectSingleNode("data/" + name).InnerText;
+        }
+
         [Fact]
         public void CashierClientPaysQueriesAndRefundsAfterLogin()
         {
@@ -34,6 +42,9 @@ namespace Tests
             Assert.Equal("还未登录", result.err_msg);
             Assert.False(sdk.RefundApproval(new ApprovalReq(), out result));
             Assert.Equal("还未登录", result.err_msg);
+            Assert.Equal("还未登录，不能进行查询。", new PayCheckReq(new XLoginRet()).Valid().err_msg);
+            Assert.Equal("还未登录，不能进行退款。", new RefundReq(new XLoginRet()).Valid().err_msg);
+            Assert.Equal("", Element(new PayReq(new XLoginRet()).ToXml(), "goodsDetailList"));
 
             sdk.Start();
             Assert.True(sdk.PayCreate(req, out result));
@@ -43,7 +54,10 @@ namespace Tests
             Assert.True(sdk.RefundCreate(req.orderNo, "退货", out result));
             Assert.Equal("99", sdk.RefundResults.refundInfo.approveStatus);
 
+            RefundReq refundReq = new RefundReq { orderNo = req.orderNo, rmk = "退<货>&换" };
+            Assert.Equal("退<货>&换", Element(refundReq.ToXml(), "rmk"));
             ApprovalReq approval = new ApprovalReq { account = "manager", password = "1", oldOrderNo = req.orderNo, newOrderNo = sdk.RefundResults.refundInfo.newOrderNo };
+            Assert.Equal("a&<1>", Element(new ApprovalReq { account = "manager", password = "a&<1>" }.ToXml(), "password"));
             Assert.True(sdk.RefundApproval(approval, out result));
             Assert.False(sdk.RefundApproval(approval, out result));
             sdk.QueryCreate(req.orderNo, out result);
@@ -56,6 +70,12 @@ namespace Tests
             refused.Start();
             Assert.False(refused.PayCreate(new PayReq { orderNo = No(), realAmt = "1", payerAccount = Code }, out result));
             Assert.Equal("还未登录", result.err_msg);
+            Assert.False(refused.RefundApproval(new ApprovalReq { account = "manager" }, out result));
+            Assert.Equal("还未登录", result.err_msg);
+
+            XPaySDK marked = new XPaySDK("店长&1", "<pw>");
+            marked.Start();
+            Assert.True(marked.PayCreate(new PayReq { orderNo = No(), realAmt = "1", payerAccount = Code }, out result));
         }
 
         [Fact]
@@ -84,6 +104,10 @@ namespace Tests
             Assert.Equal("SUCCESS", client.payResults20.orderInfo.order.orderStatus);
             Assert.True(client.QueryCreate(req.outTradeNo, out result));
             Assert.Equal("880", client.QueryResults20.orderInfo.receiptAmount);
+            PayRet old = client.QueryResults20;
+            Assert.Equal(req.outTradeNo, old.orderInfo.order.orderNo);
+            Assert.Equal("880", old.orderInfo.order.realAmt);
+            Assert.Equal("还未登录，不能进行查询。", new PayCheckReq20(new XLoginRet20()).Valid().err_msg);
 
             PayResult refund;
             Assert.True(client.RefundCreate(req.outTradeNo, "", out refund));
@@ -101,6 +125,10 @@ namespace Tests
             refused.Start();
             Assert.False(refused.PayCreate(new PayReq20 { outTradeNo = No(), totalAmount = "1", authCode = Code }, out result));
             Assert.Equal("还未登录", result.err_msg);
+
+            XLFObdeRia marked = new XLFObdeRia("店长&2", "<pw>");
+            marked.Start();
+            Assert.True(marked.PayCreate(new PayReq20 { outTradeNo = No(), totalAmount = "1", authCode = Code }, out result));
         }
 
         [Fact]

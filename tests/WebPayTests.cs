@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using FubeiOpenApiDemo.Api.Request;
+using FubeiOpenApiDemo.Api.Response;
+using Newtonsoft.Json;
 using ObdeRia;
 using PayGateway;
 using Xunit;
@@ -76,6 +79,9 @@ namespace Tests
 
             Assert.False(new FubeiSDK(GatewayFixture.FubeiApp, "wrong").OrderPay(FubeiPay("12.50", Code), out result));
             Assert.Equal("签名错误", result.err_msg);
+
+            Assert.Equal(1182910, JsonConvert.DeserializeObject<AOrderPayResultEntity>("{\"merchant_id\":1182910}").MerchantId);
+            Assert.Equal("{\"cost_price\":0,\"receipt_id\":\"R1\",\"goods_detail\":null}", JsonConvert.SerializeObject(new GoodsDetailEntity { ReceiptId = "R1" }));
         }
 
         [Fact]
@@ -152,9 +158,23 @@ namespace Tests
 
             Assert.False(pay.RefundCreate(No(), sn, param.OrderCode, PayType.ALIPAY, 1251, "op1", out result));
             Assert.Equal("REFUND_AMT_NOT_EQUAL_TOTAL:退款金额超过可退金额: 12.51", result.Error_Text);
-            Assert.True(pay.RefundCreate(No(), sn, param.OrderCode, PayType.ALIPAY, 1250, "op1", out result));
+            Assert.True(pay.RefundCreate(No(), sn, param.OrderCode, PayType.ALIPAY, 250, "op1", out result));
+            Assert.True(result.isSuccess);
+            Assert.True(pay.RefundCreate(No(), sn, param.OrderCode, PayType.ALIPAY, 1000, "op1", out result));
             Assert.True(result.isSuccess);
             Assert.Equal("已成功全额退款", pay.QueryCreate(sn, param.OrderCode).error_message);
+
+            QueryResult missing = pay.QueryCreate("", No());
+            PayResult missingResult = missing;
+            Assert.False(missingResult.isSuccess);
+            Results missingResults = missing;
+            Assert.Null(missingResults.code);
+            QueryResult noData = Comm.Deserialize<QueryResult>("{\"error_code\":\"UPAY_ORDER_NOT_EXIST\",\"error_message\":\"订单不存在\",\"biz_response\":{\"result_code\":\"FAIL\"}}");
+            PayResult noDataResult = noData;
+            Assert.Equal("UPAY_ORDER_NOT_EXIST", noDataResult.Error_Code);
+            Assert.Equal("订单不存在", noDataResult.Error_Text);
+            Results noDataResults = noData;
+            Assert.Equal("FAIL", noDataResults.code);
 
             PayParam other = Param(300, Code);
             pay.PayCreate(other, out result);
@@ -204,6 +224,12 @@ namespace Tests
             Assert.Equal("订单支付成功", query.error_message);
             Assert.True(pay.CancelCreate(new Caibo_CancelParam { local_order_no = waiting.billNo }, out result));
             Assert.True(result.isSuccess);
+
+            Caibo_PayParam large = new Caibo_PayParam { billNo = No(), barcode = Code, amount = "1200.00", subject = "整箱" };
+            pay.PayCreate(large, out result);
+            pay.QueryCreate(new Caibo_QueryParam { billNo = large.billNo });
+            Assert.False(pay.RefundCreate(new Caibo_RefundParam { local_order_no = large.billNo, local_refund_no = No() }, out result));
+            Assert.False(result.isSuccess);
 
             Assert.False(new Caibo_WebPay(GatewayFixture.CaiboApp, "wrong", "op1") { Api_Domain = url + "/caibo" }
                 .CancelCreate(new Caibo_CancelParam { local_order_no = param.billNo }, out result));

@@ -5,9 +5,10 @@
  *   /caibo                   Caibo_WebPay's gateway (GET, command and sign in the query)
  *   /fubei                   the Fubei open API that stubs/FubeiOpenApiSdk posts to
  * The same rules hold for all three: a payment code has 16 to 24 digits; a charge above
- * 1000.00 yuan waits for the payer, and the next query finds it paid; a refund above what is left
- * of the payment, a call on an unknown order and a wrong sign are refused. TalbeRo amounts are in
- * fen, Caibo and Fubei amounts in yuan.
+ * 1000.00 yuan waits for the payer, and the next query finds it paid; a refund above 1000.00 yuan
+ * is answered as still processing (Caibo, Fubei); a refund above what is left of the payment, a
+ * call on an unknown order and a wrong sign are refused. A TalbeRo terminal gets a new key at each
+ * checkin. TalbeRo amounts are in fen, Caibo and Fubei amounts in yuan.
  */
 using System;
 using System.Collections.Generic;
@@ -185,7 +186,8 @@ namespace PayGateway
                         terminals[terminalSn] = Guid.NewGuid().ToString("N");
                         return UpayReply(new JObject(new JProperty("terminal_sn", terminalSn), new JProperty("terminal_key", terminals[terminalSn])));
                     case "/terminal/checkin":
-                        return UpayReply(new JObject(new JProperty("terminal_sn", sn), new JProperty("terminal_key", key)));
+                        terminals[sn] = Guid.NewGuid().ToString("N");
+                        return UpayReply(new JObject(new JProperty("terminal_sn", sn), new JProperty("terminal_key", terminals[sn])));
                     case "/upay/v2/pay":
                         order = Charge(upayOrders, (string)p["dynamic_id"], Fen(p["total_amount"]) / 100m, (string)p["client_sn"],
                             (string)p["subject"], (string)p["operator"]);
@@ -275,8 +277,8 @@ namespace PayGateway
                         break;
                     case "open.api.refund":
                         order = Find(caiboOrders, cbNo, orderNo);
+                        data["refund_status"] = order.Amount - order.Refunded > WaitAbove ? "REFUNDING" : "REFUND_SUC";
                         Refund(order, order.Amount - order.Refunded);
-                        data["refund_status"] = "REFUND_SUC";
                         data["local_refund_no"] = Get(p, "local_refund_no");
                         break;
                     case "open.api.reverse":

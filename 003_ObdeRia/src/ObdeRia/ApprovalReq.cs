@@ -1,3 +1,5 @@
+using System.Security;
+
 namespace ObdeRia
 {
     public class ApprovalReq
@@ -74,6 +76,8 @@ namespace ObdeRia
         /// <param name="LoginRet">登录成功后，返回的登录信息</param>
         public void setValue(XLoginRet LoginRet)
         {
+            if (LoginRet.logininfo == null)
+                return;
             this.codeName = LoginRet.logininfo.commoninfo.departmentNo;
             this.partnerKey = LoginRet.logininfo.partnerKey;
             this.departId = LoginRet.logininfo.commoninfo.departmentId;
@@ -88,15 +92,15 @@ namespace ObdeRia
         {
             string retXML = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                               "<data>" +
-                              "<codeName>" + codeName + "</codeName>" +
-                              "<partnerKey>" + partnerKey + "</partnerKey>" +
-                              "<account>" + account + "</account>" +
-                              "<password>" + password + "</password>" +
-                              "<departId>" + departId + "</departId>" +
-                              "<operatorNo>" + operatorNo + "</operatorNo>" +
-                              "<operatorCn>" + operatorCn + "</operatorCn>" +
-                              "<oldOrderNo>" + oldOrderNo + "</oldOrderNo>" +
-                              "<newOrderNo>" + newOrderNo + "</newOrderNo>" +
+                              "<codeName>" + SecurityElement.Escape(codeName) + "</codeName>" +
+                              "<partnerKey>" + SecurityElement.Escape(partnerKey) + "</partnerKey>" +
+                              "<account>" + SecurityElement.Escape(account) + "</account>" +
+                              "<password>" + SecurityElement.Escape(password) + "</password>" +
+                              "<departId>" + SecurityElement.Escape(departId) + "</departId>" +
+                              "<operatorNo>" + SecurityElement.Escape(operatorNo) + "</operatorNo>" +
+                              "<operatorCn>" + SecurityElement.Escape(operatorCn) + "</operatorCn>" +
+                              "<oldOrderNo>" + SecurityElement.Escape(oldOrderNo) + "</oldOrderNo>" +
+                              "<newOrderNo>" + SecurityElement.Escape(newOrderNo) + "</newOrderNo>" +
                               "</data>";
             return retXML;
         }

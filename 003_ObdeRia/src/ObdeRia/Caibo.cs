@@ -70,7 +70,7 @@ namespace ObdeRia
                         paramstr.Append(kvp.Key + "=" + kvp.Value + "&");
                 }
 
-                string tmpparams = paramstr.ToString();
+                string tmpparams = string.Concat(tmpdic.Where(s => !String.IsNullOrEmpty(s.Value)).OrderBy(s => s.Key).Select(s => s.Key + "=" + Uri.EscapeDataString(s.Value) + "&"));
 
                 paramstr.Append("key=" + this.Key);
                 HttpUtil httpobj = new HttpUtil("", AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
@@ -88,8 +88,9 @@ namespace ObdeRia
                 }
                 else if (jobj["result"]["success"].ToString().Equals("False") || jobj["data"]["order_status"].ToString().Equals("WAIT_PAY"))
                 {
-                    payResult.Error_Code = jobj["data"]["order_status"].ToString();
-                    payResult.Voucher = jobj["data"]["cb_order_no"].ToString();
+                    payResult.Error_Text = jobj["result"]["error_msg"]?.ToString();
+                    payResult.Error_Code = jobj["data"]?["order_status"]?.ToString();
+                    payResult.Voucher = jobj["data"]?["cb_order_no"]?.ToString();
                     return false;
                 }
                 else
@@ -186,7 +187,7 @@ namespace ObdeRia
             {
                 QueryResult q = new QueryResult()
                 {
-                    error_message = errorMsg
+                    error_message = jobj["result"]["error_msg"].ToString()
                 };
                 return q;
             }
@@ -287,8 +288,8 @@ namespace ObdeRia
             string isSuccess = jobj["result"]["success"].ToString();
             if (isSuccess.ToLower().Equals("true"))
             {
-                payResult = GetRefundResult(jobj);
-                return true;
+                payResult = GetRefundResult(jobj) ?? new PayResult(false);
+                return payResult.isSuccess;
             }
             else
             {
@@ -453,7 +454,7 @@ namespace ObdeRia
         /// <returns></returns>
         public HttpWebRequest GetWebRequest(string url)
         {
-            HttpWebRequest request = null;
+            request = null;
             UTF8Encoding encoding = new UTF8Encoding();
 
             if (url.StartsWith("https", StringComparison.OrdinalIgnoreCase))

@@ -142,13 +142,13 @@ namespace ObdeRia
             rt.Success = result.Success;
             if (result.orderInfo != null)
             {
-                if (result.orderInfo.order != null)
+                if (rt.orderInfo.order != null)
                 {
                     rt.orderInfo.order.orderNo = result.orderInfo.outTradeNo;
                     rt.orderInfo.order.realAmt = result.orderInfo.receiptAmount;
                     rt.orderInfo.order.status = result.orderInfo.orderStatus;
                     rt.orderInfo.order.totalAmt = result.orderInfo.totalAmount;
-                    rt.orderInfo.order.receiveMethod = result.orderInfo.receiptAmount;
+                    rt.orderInfo.order.receiveMethod = result.orderInfo.payType;
                 }
             }
             return rt;

@@ -98,7 +98,7 @@ namespace ObdeRia
             goodsDetailList = new List<goodsDetail>();
         }
 
-        public PayReq(XLoginRet LoginRet)
+        public PayReq(XLoginRet LoginRet) : this()
         {
             setValue(LoginRet);
         }
@@ -132,7 +132,7 @@ namespace ObdeRia
             + "<departmentName>" + SecurityElement.Escape(departmentName) + "</departmentName>"
             + "<realAmt>" + SecurityElement.Escape(realAmt) + "</realAmt>"
             + "<payerAccount>" + SecurityElement.Escape(payerAccount) + "</payerAccount>"
-            + "<terminalNo/>";
+            + "<terminalNo>" + SecurityElement.Escape(terminalNo) + "</terminalNo>";
 
             if (goodsDetailList.Count == 0)
                 xml = xml + "<goodsDetailList/>";
@@ -836,6 +836,8 @@ namespace ObdeRia
 
         public void setValue(XLoginRet LoginRet)
         {
+            if (LoginRet.logininfo == null)
+                return;
             partnerKey = LoginRet.logininfo.partnerKey;
             codeName = LoginRet.logininfo.commoninfo.departmentNo;
             creatorNo = LoginRet.logininfo.commoninfo.operatorNo;
@@ -930,6 +932,8 @@ namespace ObdeRia
 
         public void setValue(XLoginRet20 LoginRet)
         {
+            if (LoginRet.logininfo == null)
+                return;
             appId = LoginRet.logininfo.appId;
             key = LoginRet.logininfo.key;
             merchantCode = LoginRet.logininfo.merchantCode;

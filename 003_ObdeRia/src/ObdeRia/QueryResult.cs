@@ -71,9 +71,10 @@ namespace ObdeRia
         public static implicit operator Results(QueryResult result)
         {
             Results res = new Results();
-            res.code = result.biz_response.result_code;
-            res.msg =result.biz_response.error_message;
+            res.code = result.biz_response?.result_code;
+            res.msg =result.biz_response?.error_message;
             res.data = new ResultData();
+            if (result.biz_response?.data == null) return res;
             res.data.order_sn = result.biz_response.data.sn;
             res.data.Operator = result.biz_response.data._operator;
             res.data.status = result.biz_response.data.status;
@@ -89,12 +90,12 @@ namespace ObdeRia
         public static implicit operator PayResult(QueryResult result)
         {
             PayResult payresult = new PayResult();
-            payresult.isSuccess = result.biz_response.result_code.ToUpper().Equals("SUCCESS") ? true : false;
+            payresult.isSuccess = (result.biz_response?.result_code ?? "").ToUpper().Equals("SUCCESS") ? true : false;
             try
             {
                 
-                payresult.Talbero_No = result.biz_response.data.sn;
-                payresult.Order_No = result.biz_response.data.client_sn;
+                payresult.Talbero_No = result.biz_response?.data?.sn;
+                payresult.Order_No = result.biz_response?.data?.client_sn;
                 payresult.Pay_No ="";
                 payresult.Code_Path = "";
                 payresult.Error_Code = result.error_code;

@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 
 namespace ObdeRia
 {
@@ -59,6 +60,8 @@ namespace ObdeRia
         /// <param name="LoginRet">登录成功后，返回的登录信息</param>
         public void setValue(XLoginRet LoginRet)
         {
+            if (LoginRet.logininfo == null)
+                return;
             this.codeName = LoginRet.logininfo.commoninfo.departmentNo;
             this.partnerKey = LoginRet.logininfo.partnerKey;
             this.operatorNo = LoginRet.logininfo.commoninfo.operatorNo;
@@ -72,13 +75,13 @@ namespace ObdeRia
         {
             string retXML = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                               "<data>" +
-                              "<codeName>" + codeName + "</codeName>" +
-                              "<partnerKey>" + partnerKey + "</partnerKey>" +
-                              "<operatorNo>" + operatorNo + "</operatorNo>" +
-                              "<operatorCn>" + operatorCn + "</operatorCn>" +
-                              "<orderNo>" + orderNo + "</orderNo>" +
-                              "<terminalNo/>" +
-                              "<rmk>" + rmk + "</rmk>" +
+                              "<codeName>" + SecurityElement.Escape(codeName) + "</codeName>" +
+                              "<partnerKey>" + SecurityElement.Escape(partnerKey) + "</partnerKey>" +
+                              "<operatorNo>" + SecurityElement.Escape(operatorNo) + "</operatorNo>" +
+                              "<operatorCn>" + SecurityElement.Escape(operatorCn) + "</operatorCn>" +
+                              "<orderNo>" + SecurityElement.Escape(orderNo) + "</orderNo>" +
+                              "<terminalNo>" + SecurityElement.Escape(terminalNo) + "</terminalNo>" +
+                              "<rmk>" + SecurityElement.Escape(rmk) + "</rmk>" +
                               "</data>";
             return retXML;
         }
@@ -162,6 +165,8 @@ namespace ObdeRia
         /// <param name="LoginRet">登录成功后，返回的登录信息</param>
         public void setValue(XLoginRet20 LoginRet)
         {
+            if (LoginRet.logininfo == null)
+                return;
             this.appId = LoginRet.logininfo.appId;
             this.key = LoginRet.logininfo.key;
             this.merchantCode = LoginRet.logininfo.merchantCode;
@@ -176,13 +181,13 @@ namespace ObdeRia
         {
             string retXML = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                               "<data>" +
-                              "<appId>" + appId + "</appId>" +
-                              "<key>" + key + "</key>" +
-                              "<merchantCode>" + merchantCode + "</merchantCode>" +
-                              "<outTradeNo>" + outTradeNo + "</outTradeNo>" +
-                              "<refundNo>" + refundNo + "</refundNo>" +
-                              "<random>" + random + "</random>" +
-                              "<refundAmount>" + refundAmount + "</refundAmount>" +
+                              "<appId>" + SecurityElement.Escape(appId) + "</appId>" +
+                              "<key>" + SecurityElement.Escape(key) + "</key>" +
+                              "<merchantCode>" + SecurityElement.Escape(merchantCode) + "</merchantCode>" +
+                              "<outTradeNo>" + SecurityElement.Escape(outTradeNo) + "</outTradeNo>" +
+                              "<refundNo>" + SecurityElement.Escape(refundNo) + "</refundNo>" +
+                              "<random>" + SecurityElement.Escape(random) + "</random>" +
+                              "<refundAmount>" + SecurityElement.Escape(refundAmount) + "</refundAmount>" +
                               "</data>";
             return retXML;
         }

@@ -112,7 +112,8 @@ namespace ObdeRia
                 {
 
                     var apiResponse = FubeiOpenApiSdk.PostApiRequest<AOrderPayResultEntity>("fbpay.order.pay", p);// 支付
-                    // err_msg gets the full serialized reply even on success.
+                    // err_msg gets the full serialized reply even on success; each query reply below
+                    // replaces it, so it ends holding the last one.
                     payResults.err_msg = apiResponse.SerializeAsJson();
                     var orderStatus = apiResponse.OrderStatus;
                     if (orderStatus == "SUCCESS")
@@ -141,7 +142,7 @@ namespace ObdeRia
                             payResults.Success = true;
                             payResults.return_code = apiResponse2.MerchantOrderSn;
                         }
-                        Result.xml = apiResponse.SerializeAsJson();
+                        payResults.err_msg = apiResponse2.SerializeAsJson();
 
                         Thread.Sleep(TimeSpan.FromSeconds(1));
                     }
@@ -216,7 +217,7 @@ namespace ObdeRia
                             payResults.Success = true;
                             payResults.return_code = apiResponse2.MerchantOrderSn;
                         }
-                        // Unlike OrderPay, err_msg is overwritten by each query reply, so it ends
+                        // As in OrderPay, err_msg is overwritten by each query reply, so it ends
                         // holding the last one.
                         payResults.err_msg = apiResponse2.SerializeAsJson();
 

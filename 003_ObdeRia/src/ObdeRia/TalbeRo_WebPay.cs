@@ -180,7 +180,7 @@ namespace ObdeRia
                 terminal = new Terminal();
                 terminal.terminal_sn = inif.IniReadvalue("Terminal", "terminal_sn");
                 terminal.terminal_key = inif.IniReadvalue("Terminal", "terminal_key");
-                checkin(terminal.terminal_sn, terminal.terminal_key);
+                terminal = checkin(terminal.terminal_sn, terminal.terminal_key) ?? terminal;
             }
         }
 
@@ -264,6 +264,7 @@ namespace ObdeRia
             }
             else if (obj["data"]["order_status"].ToString().Equals("PAID")
                 || obj["data"]["order_status"].ToString().Equals("REFUNDED")
+                || obj["data"]["order_status"].ToString().Equals("PARTIAL_REFUNDED")
                 || obj["data"]["order_status"].ToString().Equals("CANCELED"))
             {
                 Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
@@ -318,7 +319,7 @@ namespace ObdeRia
             }
             else
             {
-                return new QueryResult() { error_message = errorMsg };
+                return new QueryResult() { error_message = objtest["error_message"].ToString() };
             }
         }
         private QueryResult GetQueryResult(Newtonsoft.Json.Linq.JObject obj)

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Timers;
+using System.Security;
 
 namespace ObdeRia
 {
@@ -149,7 +150,7 @@ namespace ObdeRia
             {
                 string InputXmlPas = "";
                 #region 生成Input XML
-                InputXmlPas = "<?xml version=\"1.0\" encoding=\"utf-8\"?><data> <loginName>" + Username + "</loginName> <password>" + Password + "</password> <appType>1</appType></data>";
+                InputXmlPas = "<?xml version=\"1.0\" encoding=\"utf-8\"?><data> <loginName>" + SecurityElement.Escape(Username) + "</loginName> <password>" + SecurityElement.Escape(Password) + "</password> <appType>1</appType></data>";
                 #endregion
 
                 string RetXml = "";

@@ -3,6 +3,7 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.Timers;
 using System.Runtime;
+using System.Security;
 
 namespace ObdeRia
 {
@@ -137,7 +138,7 @@ namespace ObdeRia
             {
                 string InputXmlPas = "";
                 #region 生成Input XML
-                InputXmlPas = "<?xml version=\"1.0\" encoding=\"utf-8\"?><data> <loginName>" + Username + "</loginName> <password>" + Password + "</password> <appType>1</appType></data>";
+                InputXmlPas = "<?xml version=\"1.0\" encoding=\"utf-8\"?><data> <loginName>" + SecurityElement.Escape(Username) + "</loginName> <password>" + SecurityElement.Escape(Password) + "</password> <appType>1</appType></data>";
                 #endregion
 
                 string RetXml = "";
@@ -386,7 +387,7 @@ namespace ObdeRia
                 Result = new Result();
                 this.approvalResults = new ApprovalRet();
 
-                if (loginRet == null)
+                if (loginRet == null || !this.loginRet.Success)
                 {
                     Result.err_msg = "还未登录";
                     Result.Success = false;

@@ -27,7 +27,7 @@ namespace FubeiOpenApiDemo.Api.Request
             set { costPrice = value; }
         }
 
-        [JsonProperty("receipt_id	")]
+        [JsonProperty("receipt_id")]
         public string ReceiptId
         {
             get { return receiptId; }

@@ -95,7 +95,7 @@ namespace FubeiOpenApiDemo.Api.Response
             set { channelOrderSn = value; }
         }
 
-        [JsonProperty("MerchantId")]
+        [JsonProperty("merchant_id")]
         public int MerchantId
         {
             get { return merchantId; }
