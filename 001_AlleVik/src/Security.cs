@@ -166,8 +166,8 @@ namespace AlleVik
                     byte[] dectyptvarry = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
                     item[TagName] = Encoding.UTF8.GetString(dectyptvarry);
                 }
-                catch
-                { }
+                catch (Exception err)
+                { return err.Message; }
                 return "";
             }
             catch (Exception err)
