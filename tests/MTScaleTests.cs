@@ -44,6 +44,7 @@ namespace Tests
             dt.Rows.Add(1, "101", "F-101", "苹果", "12.50");
             dt.Rows.Add(0, "102", "F-102", "停用", "1.00");
             dt.Rows.Add(1, "103", "F-103", "香蕉", "6.80");
+            dt.Rows.Add(1, "104", "F<104>", "果&蔬", "3.00");
             BillXml.CreateDeviceXml("127.0.0.1", "3001", "bCom", "7", "2");
             BillXml.CreateDataXml(dt);
             BillXml.CreateCommandXml();
@@ -73,11 +74,13 @@ namespace Tests
             Assert.Equal("3001", network.Attributes["Port"].Value);
 
             XmlNodeList items = Load("Data1.xml").SelectNodes("/Data/Item");
-            Assert.Equal(2, items.Count);
+            Assert.Equal(3, items.Count);
             Assert.Equal("101", items[0].SelectSingleNode("PLU").InnerText);
             Assert.Equal("F-101", items[0].SelectSingleNode("AlternativeItemIDs/AlternativeItemID").InnerText);
             Assert.Equal("苹果", items[0].SelectSingleNode("Descriptions/Description").InnerText);
             Assert.Equal("6.80", items[1].SelectSingleNode("ItemPrices/ItemPrice").InnerText);
+            Assert.Equal("F<104>", items[2].SelectSingleNode("AlternativeItemIDs/AlternativeItemID").InnerText);
+            Assert.Equal("果&蔬", items[2].SelectSingleNode("Descriptions/Description").InnerText);
 
             Assert.Equal("Data1.xml", Load("Command1.xml").SelectSingleNode("/Commands/Command/DataFile").InnerText);
             XmlDocument task = Load("task.xml");

@@ -3,6 +3,7 @@ using System.Text;
 using System.IO;
 using System.Xml;
 using System.Data;
+using System.Security;
 namespace MTScale
 {
     public class BillXml
@@ -93,10 +94,10 @@ namespace MTScale
             {
                 dr = drs[i];
                 buf.Append("<Item>");
-                buf.Append("<PLU>" + dr["isuse"].ToString() + "</PLU>");
-                buf.Append("<AlternativeItemIDs><AlternativeItemID>" + dr["FNumber"].ToString() + "</AlternativeItemID></AlternativeItemIDs>");
-                buf.Append("<Descriptions><Description Index=\"0\" Type=\"ItemName\" Language=\"zho\" ID=\"0\">" + dr["prmc"].ToString() + "</Description><Description Type=\"ExtraText\" Language=\"zho\" ID=\"1\"/></Descriptions>");
-                buf.Append("<ItemPrices><ItemPrice Index=\"0\" Currency=\"CNY\" Quantity=\"0\" DiscountFlag=\"false\" PriceOverrideFlag=\"false\" UnitDes=\"\" UnitOfMeasureCode=\"KGM\">" + dr["lsj"].ToString() + "</ItemPrice></ItemPrices>");
+                buf.Append("<PLU>" + SecurityElement.Escape(dr["isuse"].ToString()) + "</PLU>");
+                buf.Append("<AlternativeItemIDs><AlternativeItemID>" + SecurityElement.Escape(dr["FNumber"].ToString()) + "</AlternativeItemID></AlternativeItemIDs>");
+                buf.Append("<Descriptions><Description Index=\"0\" Type=\"ItemName\" Language=\"zho\" ID=\"0\">" + SecurityElement.Escape(dr["prmc"].ToString()) + "</Description><Description Type=\"ExtraText\" Language=\"zho\" ID=\"1\"/></Descriptions>");
+                buf.Append("<ItemPrices><ItemPrice Index=\"0\" Currency=\"CNY\" Quantity=\"0\" DiscountFlag=\"false\" PriceOverrideFlag=\"false\" UnitDes=\"\" UnitOfMeasureCode=\"KGM\">" + SecurityElement.Escape(dr["lsj"].ToString()) + "</ItemPrice></ItemPrices>");
                 buf.Append("<LabelFormats><LabelFormatID Index=\"0\">1</LabelFormatID></LabelFormats>");
                 buf.Append("</Item>");
             }
