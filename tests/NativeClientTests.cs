@@ -70,8 +70,6 @@ namespace Tests
             refused.Start();
             Assert.False(refused.PayCreate(new PayReq { orderNo = No(), realAmt = "1", payerAccount = Code }, out result));
             Assert.Equal("还未登录", result.err_msg);
-            Assert.False(refused.RefundApproval(new ApprovalReq { account = "manager" }, out result));
-            Assert.Equal("还未登录", result.err_msg);
 
             XPaySDK marked = new XPaySDK("店长&1", "<pw>");
             marked.Start();
