@@ -63,14 +63,18 @@ namespace ObdeRia
                 tmpdic.Add("notify_url", param.notify_url);
 
                 StringBuilder paramstr = new StringBuilder();
+                StringBuilder querystr = new StringBuilder();
 
                 foreach (KeyValuePair<string, string> kvp in tmpdic.OrderBy(s => s.Key))
                 {
                     if (!String.IsNullOrEmpty(kvp.Value))
+                    {
                         paramstr.Append(kvp.Key + "=" + kvp.Value + "&");
+                        querystr.Append(kvp.Key + "=" + Uri.EscapeDataString(kvp.Value) + "&");
+                    }
                 }
 
-                string tmpparams = string.Concat(tmpdic.Where(s => !String.IsNullOrEmpty(s.Value)).OrderBy(s => s.Key).Select(s => s.Key + "=" + Uri.EscapeDataString(s.Value) + "&"));
+                string tmpparams = querystr.ToString();
 
                 paramstr.Append("key=" + this.Key);
                 HttpUtil httpobj = new HttpUtil("", AppDomain.CurrentDomain.BaseDirectory + "paylog.txt");
