@@ -14,19 +14,19 @@ namespace ObdeRia
 
         //收银机登录接口
         [DllImport("LianFuTongClient.dll", EntryPoint = "LFT_Login", CharSet = CharSet.Ansi)]
-        static extern int LFT_Login(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int LFT_Login(Byte[] sInputXml, Byte[] pRetXml);
 
         //条码支付调用接口
         [DllImport("LianFuTongClient.dll", EntryPoint = "Payment")]
-        static extern int Payment(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int Payment(Byte[] sInputXml, Byte[] pRetXml);
 
         //订单查询接口
         [DllImport("LianFuTongClient.dll", EntryPoint = "LFT_PayCheck")]
-        static extern int LFT_PayCheck(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int LFT_PayCheck(Byte[] sInputXml, Byte[] pRetXml);
 
         //退款申请调用接口
         [DllImport("LianFuTongClient.dll", EntryPoint = "RefundmentS")]
-        static extern int RefundmentS(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int RefundmentS(Byte[] sInputXml, Byte[] pRetXml);
         #endregion
 
         private PayReq payreq = null;

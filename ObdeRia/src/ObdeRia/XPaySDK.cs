@@ -18,23 +18,23 @@ namespace ObdeRia
 
         //收银机登录接口
         [DllImport("CashClient32.dll", EntryPoint = "XJL_Login", CharSet = CharSet.Ansi)]
-        static extern int XJL_Login(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int XJL_Login(Byte[] sInputXml, Byte[] pRetXml);
 
         //条码支付调用接口
         [DllImport("CashClient32.dll", EntryPoint = "Payment")]
-        static extern int Payment(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int Payment(Byte[] sInputXml, Byte[] pRetXml);
 
         //订单查询接口
         [DllImport("CashClient32.dll", EntryPoint = "XJL_PayCheck")]
-        static extern int XJL_PayCheck(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int XJL_PayCheck(Byte[] sInputXml, Byte[] pRetXml);
 
         //退款申请调用接口
         [DllImport("CashClient32.dll", EntryPoint = "XJL_RefundRequest")]
-        static extern int XJL_RefundRequest(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int XJL_RefundRequest(Byte[] sInputXml, Byte[] pRetXml);
 
         //退款审核调用接口
         [DllImport("CashClient32.dll", EntryPoint = "XJL_RefundApproval")]
-        static extern int XJL_RefundApproval(Byte[] sIuputXml, Byte[] pRetXml);
+        static extern int XJL_RefundApproval(Byte[] sInputXml, Byte[] pRetXml);
         #endregion
 
         private PayReq payreq = null;
