@@ -338,11 +338,11 @@ namespace ObdeRia
                 ObdeRia.Result ret = new ObdeRia.Result();
                 if (!QueryCreate(orderNo, out ret))//退款之前先查询下订单
                 {
-                    Result = (PayResult)ret;
+                    Result = ret;
                     return false;//查询失败，退出
                 }
 
-                Result = (PayResult)new ObdeRia.Result();
+                Result = new ObdeRia.Result();
                 this.RefundResults = new RefundRet();
 
                 if (loginRet20 == null || !this.loginRet20.Success)
@@ -372,8 +372,7 @@ namespace ObdeRia
                 RefundResults = param.Valid();
                 if (!RefundResults.Success)
                 {
-                    ObdeRia.Result a = (ObdeRia.Result)RefundResults;
-                    Result = (PayResult)a;
+                    Result = (ObdeRia.Result)RefundResults;
                     return false;
                 }
 
@@ -404,10 +403,10 @@ namespace ObdeRia
                 #endregion
 
 
-                ret = (ObdeRia.Result)RefundResults20;
+                ret = RefundResults20;
                 ret.xml = RetXml;
 
-                Result = (PayResult)ret;
+                Result = ret;
                 return RefundResults20.Success;
             }
             catch (Exception ex)
