@@ -42,9 +42,7 @@ namespace ObdeRia
             payResult = new PayResult();
             try
             {
-                string URL = "";
-
-                URL = api_domain;
+                string URL = api_domain;
 
                 Dictionary<string, string> tmpdic = new Dictionary<string, string>();
 
@@ -479,12 +477,12 @@ namespace ObdeRia
 
         public string httpPost(string url, string param)
         {
-            HttpWebRequest dd = (HttpWebRequest)WebRequest.Create(url + "?" + param);
-            dd.Method = "GET";
-            HttpWebResponse rp = dd.GetResponse() as HttpWebResponse;
-            StreamReader loSr = new StreamReader(rp.GetResponseStream(), Encoding.UTF8);
-            string retval = loSr.ReadToEnd();
-            rp.Close();
+            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url + "?" + param);
+            webRequest.Method = "GET";
+            HttpWebResponse response = webRequest.GetResponse() as HttpWebResponse;
+            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+            string retval = reader.ReadToEnd();
+            response.Close();
             return retval;
 
         }
@@ -498,9 +496,9 @@ namespace ObdeRia
             UTF8Encoding encoding = new UTF8Encoding();
             byte[] requestBytes = encoding.GetBytes(body);
             request.ContentLength = requestBytes.Length;
-            Stream aa = request.GetRequestStream();
-            aa.Write(requestBytes, 0, requestBytes.Length);
-            aa.Close();
+            Stream requestStream = request.GetRequestStream();
+            requestStream.Write(requestBytes, 0, requestBytes.Length);
+            requestStream.Close();
             log.Setlog(path, "发送成功");
 
             HttpWebResponse res = (HttpWebResponse)request.GetResponse();
@@ -528,22 +526,19 @@ namespace ObdeRia
 
         public string getSign(string signStr)
         {
-            string md5 = MD5(signStr);
-
-            return md5;
+            return MD5(signStr);
         }
 
 
         private string MD5(string value)
         {
             StringBuilder Result = new System.Text.StringBuilder("");
-            string S = value;
-            System.Security.Cryptography.MD5 M = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            Byte[] T = M.ComputeHash(System.Text.Encoding.GetEncoding("UTF-8").GetBytes(S));
+            System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+            Byte[] hash = md5.ComputeHash(System.Text.Encoding.GetEncoding("UTF-8").GetBytes(value));
 
-            for (int Counter = 0; Counter < T.Length; Counter++)
+            for (int Counter = 0; Counter < hash.Length; Counter++)
             {
-                Result.AppendFormat("{0:x2}", T[Counter]);
+                Result.AppendFormat("{0:x2}", hash[Counter]);
             }
             return Result.ToString();
         }
