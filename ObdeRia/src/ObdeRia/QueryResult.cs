@@ -90,7 +90,7 @@ namespace ObdeRia
         public static implicit operator PayResult(QueryResult result)
         {
             PayResult payresult = new PayResult();
-            payresult.isSuccess = (result.biz_response?.result_code ?? "").ToUpper().Equals("SUCCESS") ? true : false;
+            payresult.isSuccess = (result.biz_response?.result_code ?? "").ToUpper().Equals("SUCCESS");
             try
             {
                 

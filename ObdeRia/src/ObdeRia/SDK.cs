@@ -287,7 +287,7 @@ namespace ObdeRia
         public virtual bool Cancel(string sn, string clientSn, out PayResult payResult)
         {
             payResult = new PayResult();
-            return false; ;
+            return false;
         }
     }
 

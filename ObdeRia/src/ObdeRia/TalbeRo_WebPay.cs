@@ -255,7 +255,6 @@ namespace ObdeRia
             if (obj["result_code"].ToString().Equals("PAY_FAIL")
                 || obj["result_code"].ToString().Equals("FAIL")
                 || obj["result_code"].ToString().Equals("PAY_FAIL_ERROR")
-                || obj["result_code"].ToString().Equals("PAY_FAIL_ERROR")
                 || obj["result_code"].ToString().Equals("CANCEL_ERROR")
                 || obj["result_code"].ToString().Equals("CANCEL_ABORT_ERROR"))
             {
@@ -267,31 +266,24 @@ namespace ObdeRia
                 || obj["data"]["order_status"].ToString().Equals("PARTIAL_REFUNDED")
                 || obj["data"]["order_status"].ToString().Equals("CANCELED"))
             {
-                Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
-                obj1 = (Newtonsoft.Json.Linq.JObject)obj.GetValue("data");
+                Newtonsoft.Json.Linq.JObject data = (Newtonsoft.Json.Linq.JObject)obj.GetValue("data");
                 payResult = new PayResult(true);
-                payResult.Talbero_No = obj1["sn"].ToString();
-                payResult.Order_No = obj1["client_sn"].ToString();
-                payResult.Voucher = obj1["trade_no"].ToString();
+                payResult.Talbero_No = data["sn"].ToString();
+                payResult.Order_No = data["client_sn"].ToString();
+                payResult.Voucher = data["trade_no"].ToString();
             }
             else if (obj["data"]["order_status"].ToString().Equals("CREATED") && obj["data"]["status"].ToString().Equals("IN_PROG"))
             {
-                Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
-                obj1 = (Newtonsoft.Json.Linq.JObject)obj.GetValue("data");
                 payResult = new PayResult(false);
                 payResult.Error_Text = "支付未完成";
             }
             else if (obj["result_code"].ToString().Equals("PAY_IN_PROGRESS"))
             {
-                Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
-                obj1 = (Newtonsoft.Json.Linq.JObject)obj.GetValue("data");
                 payResult = new PayResult(false);
                 payResult.Error_Text = "支付未完成";
             }
             else
             {
-                Newtonsoft.Json.Linq.JObject obj1 = new Newtonsoft.Json.Linq.JObject();
-                obj1 = (Newtonsoft.Json.Linq.JObject)obj.GetValue("data");
                 payResult = new PayResult(false);
                 payResult.Error_Text = obj.ToString();
             }
