@@ -21,8 +21,8 @@ namespace AlleVik
         {
             using (DESCryptoServiceProvider desc = new DESCryptoServiceProvider())
             {
-                byte[] _key = System.Text.ASCIIEncoding.ASCII.GetBytes(sKey);
-                byte[] _iv = System.Text.ASCIIEncoding.ASCII.GetBytes(sKey);
+                byte[] _key = ASCIIEncoding.ASCII.GetBytes(sKey);
+                byte[] _iv = ASCIIEncoding.ASCII.GetBytes(sKey);
 
                 byte[] s = Encoding.UTF8.GetBytes(source);
 

@@ -78,18 +78,17 @@ namespace AlleVik
         /// <returns>string</returns>
         public static string Encrypt(string encryptStr)
         {
-            string encodeKey = AESKey;
-            byte[] keyValue = Encoding.UTF8.GetBytes(encodeKey);
+            byte[] keyValue = Encoding.UTF8.GetBytes(AESKey);
             byte[] toEncryptValue = Encoding.UTF8.GetBytes(encryptStr);
 
-            System.Security.Cryptography.RijndaelManaged aes = new RijndaelManaged();//采用AES算法
+            RijndaelManaged aes = new RijndaelManaged();//采用AES算法
             aes.Key = keyValue;
             aes.Mode = CipherMode.ECB;
             aes.Padding = PaddingMode.PKCS7;
 
             ICryptoTransform enc = aes.CreateEncryptor();
-            byte[] tt = enc.TransformFinalBlock(toEncryptValue, 0, toEncryptValue.Length);
-            return Convert.ToBase64String(tt, 0, tt.Length);
+            byte[] encrypted = enc.TransformFinalBlock(toEncryptValue, 0, toEncryptValue.Length);
+            return Convert.ToBase64String(encrypted, 0, encrypted.Length);
         }
         #endregion
 
@@ -112,8 +111,7 @@ namespace AlleVik
             {
                 try
                 {
-                    string encodeKey = AESKey;
-                    byte[] keyValue = Encoding.UTF8.GetBytes(encodeKey);
+                    byte[] keyValue = Encoding.UTF8.GetBytes(AESKey);
                     byte[] toDecryptValue = Convert.FromBase64String(item[SouName].ToString());
                     RijndaelManaged aes = new RijndaelManaged();
                     aes.Key = keyValue;
@@ -122,8 +120,8 @@ namespace AlleVik
                     ICryptoTransform dec = aes.CreateDecryptor();
                     try
                     {
-                        byte[] dectyptvarry = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
-                        item[TagName] = Encoding.UTF8.GetString(dectyptvarry);
+                        byte[] decrypted = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
+                        item[TagName] = Encoding.UTF8.GetString(decrypted);
                     }
                     catch
                     { }
@@ -153,8 +151,7 @@ namespace AlleVik
 
             try
             {
-                string encodeKey = AESKey;
-                byte[] keyValue = Encoding.UTF8.GetBytes(encodeKey);
+                byte[] keyValue = Encoding.UTF8.GetBytes(AESKey);
                 byte[] toDecryptValue = Convert.FromBase64String(item[SouName].ToString());
                 RijndaelManaged aes = new RijndaelManaged();
                 aes.Key = keyValue;
@@ -163,8 +160,8 @@ namespace AlleVik
                 ICryptoTransform dec = aes.CreateDecryptor();
                 try
                 {
-                    byte[] dectyptvarry = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
-                    item[TagName] = Encoding.UTF8.GetString(dectyptvarry);
+                    byte[] decrypted = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
+                    item[TagName] = Encoding.UTF8.GetString(decrypted);
                 }
                 catch (Exception err)
                 { return err.Message; }
@@ -188,16 +185,15 @@ namespace AlleVik
         {
             try
             {
-                string encodeKey = AESKey;
-                byte[] keyValue = Encoding.UTF8.GetBytes(encodeKey);
+                byte[] keyValue = Encoding.UTF8.GetBytes(AESKey);
                 byte[] toDecryptValue = Convert.FromBase64String(decryptStr);
                 RijndaelManaged aes = new RijndaelManaged();
                 aes.Key = keyValue;
                 aes.Mode = CipherMode.ECB;
                 aes.Padding = PaddingMode.PKCS7;
                 ICryptoTransform dec = aes.CreateDecryptor();
-                byte[] dectyptvarry = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
-                return Encoding.UTF8.GetString(dectyptvarry);
+                byte[] decrypted = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
+                return Encoding.UTF8.GetString(decrypted);
             }
             catch (Exception err)
             {
@@ -217,17 +213,16 @@ namespace AlleVik
         {
             try
             {
-                string encodeKey = AESKey;
-                byte[] keyValue = Encoding.UTF8.GetBytes(encodeKey);
+                byte[] keyValue = Encoding.UTF8.GetBytes(AESKey);
                 byte[] toDecryptValue = Convert.FromBase64String(decryptStr);
                 RijndaelManaged aes = new RijndaelManaged();
                 aes.Key = keyValue;
                 aes.Mode = CipherMode.ECB;
                 aes.Padding = PaddingMode.PKCS7;
                 ICryptoTransform dec = aes.CreateDecryptor();
-                byte[] dectyptvarry = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
+                byte[] decrypted = dec.TransformFinalBlock(toDecryptValue, 0, toDecryptValue.Length);
                 
-                return Convert.ToDecimal(Encoding.UTF8.GetString(dectyptvarry));
+                return Convert.ToDecimal(Encoding.UTF8.GetString(decrypted));
             }
             catch
             {
