@@ -21,10 +21,10 @@ namespace MTScale
         public static void CreateTaskXml()
         {
           
-            string directory = Environment.CurrentDirectory + @"\xml\task.xml";
-            if (File.Exists(directory)) File.Delete(directory);
+            string fileName = Environment.CurrentDirectory + @"\xml\task.xml";
+            if (File.Exists(fileName)) File.Delete(fileName);
             TaskID = Common.GetTaskID();
-            XmlDocument doc = new System.Xml.XmlDocument();
+            XmlDocument doc = new XmlDocument();
             XmlNode node = doc.CreateXmlDeclaration("1.0", "utf-8", "");
             doc.AppendChild(node);
             XmlNode root = doc.CreateElement("MTTask");
@@ -32,7 +32,7 @@ namespace MTScale
             CreateNode(doc, root, "TaskID", TaskID);
             CreateNode(doc, root, "TaskType", "0");
             CreateNode(doc, root, "DataFile", "DeviceList.xml");
-            try { doc.Save(directory); }
+            try { doc.Save(fileName); }
             catch (Exception e)
             {
                 throw e;
@@ -43,7 +43,7 @@ namespace MTScale
         /// </summary>
         public static void CreateDeviceXml(String IP, String Port, String Type, String ID, String No)
         {
-            string directory = Environment.CurrentDirectory + @"\xml\devicelist.xml";
+            string fileName = Environment.CurrentDirectory + @"\xml\devicelist.xml";
           
             string buf = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Devices>" +
                           "<Scale>" +
@@ -60,7 +60,7 @@ namespace MTScale
                           "</Scale>" +
                           "</Devices>";
 
-            System.IO.File.WriteAllText(directory, buf); 
+            File.WriteAllText(fileName, buf); 
         }
 
         /// <summary>
@@ -68,9 +68,9 @@ namespace MTScale
         /// </summary>
         public static string CheckResult()
         {
-            string directory = Environment.CurrentDirectory + @"\xml\taskResult.xml"; 
+            string fileName = Environment.CurrentDirectory + @"\xml\taskResult.xml"; 
             XmlDocument doc = new XmlDocument();
-            doc.Load(directory);
+            doc.Load(fileName);
             XmlNode nodeStatus = doc.SelectSingleNode("/MTTaskResult/TaskStatus");
             String status = nodeStatus.InnerText;
             if (status.Equals("Error"))
@@ -84,7 +84,7 @@ namespace MTScale
         // 传入一个DataTable，生成Data.xml
         public static void CreateDataXml(DataTable dt)
         {
-            string directory = Environment.CurrentDirectory + @"\xml\Data1.xml";
+            string fileName = Environment.CurrentDirectory + @"\xml\Data1.xml";
             StringBuilder buf = new StringBuilder();
             buf.Append(@"<?xml version=""1.0"" encoding=""UTF-8""?>");
             buf.Append("<Data>");
@@ -102,12 +102,12 @@ namespace MTScale
                 buf.Append("</Item>");
             }
             buf.Append("</Data>");
-            System.IO.File.WriteAllText(directory, buf.ToString());
+            File.WriteAllText(fileName, buf.ToString());
         }
 
         public static void CreateCommandXml()
         {
-            string directory = Environment.CurrentDirectory + @"\xml\Command1.xml";
+            string fileName = Environment.CurrentDirectory + @"\xml\Command1.xml";
            
             StringBuilder buf = new StringBuilder();
             buf.Append(@"<?xml version=""1.0"" encoding=""UTF-8""?>");
@@ -120,7 +120,7 @@ namespace MTScale
             buf.Append("<DataFile>Data1.xml</DataFile>");
             buf.Append("</Command>");
             buf.Append("</Commands>");
-            System.IO.File.WriteAllText(directory, buf.ToString());
+            File.WriteAllText(fileName, buf.ToString());
         }
     }
 }

@@ -33,10 +33,10 @@ namespace MTScale
 
         }
         private static void CreateInfoTxt() {
-            FileInfo TF = new FileInfo("info.txt");
-            StreamWriter N = TF.CreateText();
-            N.Write('1');
-            N.Close();
+            FileInfo info = new FileInfo("info.txt");
+            StreamWriter writer = info.CreateText();
+            writer.Write('1');
+            writer.Close();
 
         }
         private static void SetInfoTxt()

@@ -45,10 +45,10 @@ namespace MTScale
                  return "Call ExecuteTaskInFile Error";
                
              }
-            string Rquestxml = "<MTTask><TaskID>" + BillXml.TaskID + "</TaskID><TaskType>98</TaskType></MTTask>";
+            string requestXml = "<MTTask><TaskID>" + BillXml.TaskID + "</TaskID><TaskType>98</TaskType></MTTask>";
             while (true)
             {
-                IntPtr pvalue = QueryTask(Rquestxml);
+                IntPtr pvalue = QueryTask(requestXml);
                 String xml = Marshal.PtrToStringAnsi(pvalue);//从地址中把返回值读出来
                 Free(pvalue);//释放内存
             
