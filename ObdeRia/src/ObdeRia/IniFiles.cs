@@ -33,7 +33,7 @@ public class IniFiles
         System.Text.StringBuilder temp = new System.Text.StringBuilder(255);
         // A missing section or key yields the empty default. The 255-character buffer holds at
         // most 254 characters of value, so longer values come back cut short.
-        int i = GetPrivateProfileString(Section, Key, "", temp, 255, path);
+        GetPrivateProfileString(Section, Key, "", temp, 255, path);
         return temp.ToString();
     }
 }

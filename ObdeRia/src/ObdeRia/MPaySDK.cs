@@ -26,8 +26,8 @@ namespace ObdeRia
                 Arequest = commstr.ToCharArray();
                 PayTrans(Arequest, Aresponse);
 
-                string mystring = System.Text.Encoding.Default.GetString(Aresponse);
-                Result.GetResult(mystring);
+                string response = System.Text.Encoding.Default.GetString(Aresponse);
+                Result.GetResult(response);
                 if (Result.Status == MBillState.PAYSUCCESS)
                     return true;
                 else

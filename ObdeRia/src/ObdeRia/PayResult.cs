@@ -55,8 +55,7 @@ namespace ObdeRia
         public override string ToString()
         {
             JavaScriptSerializer js = new JavaScriptSerializer();
-            string str = js.Serialize(this);
-            return str;
+            return js.Serialize(this);
         }
 
 

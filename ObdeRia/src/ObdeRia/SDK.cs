@@ -79,10 +79,10 @@ namespace ObdeRia
     /// <summary>
         /// 被扫订单支付
         /// </summary>
-        /// <param name="param1"></param>
+        /// <param name="param"></param>
         /// <param name="Result"></param>
         /// <returns></returns>
-    public bool OrderPay(PayReq param1, out Result Result)
+    public bool OrderPay(PayReq param, out Result Result)
         {
             // Sends one pay request, then queries the same merchant order number up to 30 times,
             // one second apart, while the status is USERPAYING, so the call can block its thread
@@ -98,15 +98,14 @@ namespace ObdeRia
                 payResults.Success = false;
                 // Parsed outside the inner try, so a non-numeric realAmt throws a FormatException
                 // to the caller instead of landing in err_msg.
-                decimal amt = Convert.ToDecimal(param1.realAmt);
-                string auth_code = param1.payerAccount;
+                decimal amt = Convert.ToDecimal(param.realAmt);
                 AOrderPayParam p = new AOrderPayParam
                 {
-                    MerchantOrderSn = param1.orderNo,
+                    MerchantOrderSn = param.orderNo,
                     StoreId = 1182910,//门店 ID，联系接入人员获取。如果不送，
                                      //系统会使用代开人员所在服务商应用的最后一个门店
                     TotalAmount = amt,
-                    AuthCode = auth_code
+                    AuthCode = param.payerAccount
                 };
                 try
                 {
@@ -177,15 +176,13 @@ namespace ObdeRia
             // the first reply. It returns true only after REFUND_SUCCESS.
             try
             {
-                string merchantOrderSn = orderNo;
-                string merchantRefundSn = retOrderNo;
                 Result = new Result();
                 payResults = new PayRet();
                 payResults.Success = false;
                 ARefundOrderParam p = new ARefundOrderParam
                 {
-                    MerchantOrderSn = merchantOrderSn,
-                    MerchantRefundSn = merchantRefundSn,
+                    MerchantOrderSn = orderNo,
+                    MerchantRefundSn = retOrderNo,
                     RefundAmount = refundAmount
                 };
 
